@@ -10,14 +10,14 @@ using System.Threading;
 namespace AppServer
 {
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
-    public class AppServer : IKNmAcinrWCF
+    public class KNmAcinrService : IKNmAcinrWCF
     {
         public static readonly List<string> Lines = new List<string>();
         private string user;
 
         public static ServiceHost Open(string hostPort, string service)
         {
-            var host = new ServiceHost(typeof(AppServer));
+            var host = new ServiceHost(typeof(KNmAcinrService));
             host.AddServiceEndpoint(typeof(IKNmAcinrWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://" + hostPort + "/" + service);
             host.Open();
             return host;
@@ -49,6 +49,10 @@ namespace AppServer
 
         private static string Text(object value)
         {
+            if (value == null)
+            {
+                return "null";
+            }
             var array = value as Array;
             return array == null ? Convert.ToString(value) : "[" + string.Join(", ", array.Cast<object>().Select(Text)) + "]";
         }
