@@ -32,8 +32,8 @@ namespace KNmAcinrBD
         private void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            // When the reconnect fails, ProgramLogin returns 0 instead of 1, so no exception is
-            // thrown here and the retry that follows uses the new channel.
+            // When the reconnect fails, ProgramLogin returns 1 and the error is thrown here, so no
+            // retry runs on a channel that has not logged in.
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -322,17 +322,17 @@ namespace KNmAcinrBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                // A connection or timeout failure does not throw. It returns 0 with p_data_out set
-                // to 0 and the exception text in p_txtError, so callers must check p_txtError.
+                // A connection or timeout failure does not throw. It returns 1, as a failed login
+                // does, with p_data_out set to 0 and the exception text in p_txtError.
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {

@@ -74,7 +74,7 @@ public class KNmAcinrTests : IDisposable
     {
         Login("secret");
         host.Close();
-        Assert.Equal(0, Login("secret"));
+        Assert.Equal(1, Login("secret"));
         Assert.Equal(0, dataOut);
         Assert.NotEmpty(error);
     }
