@@ -610,12 +610,16 @@ namespace KNmAcinrBD
 
         /// <summary>
         /// Stores the arguments so InicializaServer can rebuild the channel later. Each call
-        /// replaces the previous channel without closing it.
+        /// aborts the previous channel before it replaces it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmAcinrWCF>(valueA, valueB).Channel;
         }
 
