@@ -14,7 +14,7 @@ namespace KNmAcinrBD
     public class KNmAcinr : IKNmAcinr, Midas.IAppServer, IDisposable
     {
         private ServiceReference.IKNmAcinrWCF com;
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
@@ -183,7 +183,7 @@ namespace KNmAcinrBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -208,7 +208,7 @@ namespace KNmAcinrBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -233,7 +233,7 @@ namespace KNmAcinrBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -258,7 +258,7 @@ namespace KNmAcinrBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -285,7 +285,7 @@ namespace KNmAcinrBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -374,11 +374,11 @@ namespace KNmAcinrBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -407,11 +407,11 @@ namespace KNmAcinrBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -435,11 +435,11 @@ namespace KNmAcinrBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -473,11 +473,11 @@ namespace KNmAcinrBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -508,11 +508,11 @@ namespace KNmAcinrBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -538,11 +538,11 @@ namespace KNmAcinrBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
