@@ -106,9 +106,7 @@ namespace KNmAcinrBD
           
             object[] _ps;
 
-            // By this point Params can no longer be DBNull, so only the object[] test has any
-            // effect.
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 _ps = (object[])Params;
             }
